@@ -1,0 +1,40 @@
+using UnityEngine;
+
+public class AllyInfo
+{
+	/// <summary>
+	/// Player levels at which each extra ally or child slot opens.
+	/// </summary>
+	public readonly int[] levels_to_ally = new int[] { 5, 15, 25, 35 };
+	public readonly int[] levels_to_child = new int[] { 10, 20, 30 };
+
+	private int ally_count, child_count;
+
+	/// <summary>
+	/// Each set writes the whole save at once.
+	/// </summary>
+	public int AllyCount { get { return ally_count; } set { ally_count = value; StaticData.Save(); } }
+	public int ChildCount { get { return child_count; } set { child_count = value; StaticData.Save(); } }
+
+	public void Init(int ally_count, int child_count)
+	{
+		this.ally_count = ally_count;
+		this.child_count = child_count;
+	}
+
+	/// <summary>
+	/// Counts the thresholds already reached. Example: at player level 12, ChildCapacity is 1 and
+	/// AllyCapacity is 1; when every threshold is passed the loop falls through and returns 0.
+	/// </summary>
+	public int ChildCapacity { get { for (int i = 0; i < levels_to_child.Length; i++) { if (levels_to_child[i] > StaticData.PlayerLevel) return i; } return 0; } }
+	public int AllyCapacity { get { for (int i = 0; i < levels_to_ally.Length; i++) { if (levels_to_ally[i] > StaticData.PlayerLevel) return i; } return 0; } }
+
+	public bool ChildAllowed { get { return child_count < ChildCapacity; } }
+	public bool AllyAllowed { get { return ally_count < AllyCapacity; } }
+
+	/// <summary>
+	/// Once every slot is open, capacity reads 0 here, so this returns the first threshold again.
+	/// </summary>
+	public int NextAllyLevel { get { return levels_to_ally[AllyCapacity]; } }
+	public int NextChildLevel { get { return levels_to_child[ChildCapacity]; } }
+}
