@@ -66,3 +66,11 @@ public class StatValuePair
 	public StatType type;
 	public int value;
 }
+
+public enum FoodType
+{
+	WaterSingle,
+	WaterEndless,
+	FoodSingle,
+	FoodEndless
+}

@@ -38,3 +38,22 @@ public class InterractableSercher : MonoBehaviour
 		}
 	}
 }
+
+public interface IInterractable
+{
+	InterractableType interractale_type { get; }
+	MonoBehaviour GetMB();
+}
+
+/// <summary>
+/// An animal answers hit when its corpse can be eaten and forbidden while it lives; those are the
+/// Food and Enemy that the player reads.
+/// </summary>
+public enum InterractableType
+{
+	Food,
+	Enemy,
+	Ally,
+	hit = Food,
+	forbidden = Enemy
+}

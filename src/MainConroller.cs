@@ -20,16 +20,17 @@ public class MainConroller : MonoBehaviour
 
 	/// <summary>
 	/// Order matters: StaticData first, then the pool, since BotController.Init reads
-	/// MonoPull.Instance and this Instance.
+	/// MonoPull.Instance and this Instance; the player before the spawner, whose first animal
+	/// reads PlayerController.Instance.
 	/// </summary>
 	void Awake()
 	{
         Instance = this;
         StaticData.Init();
 		pull.Init();
+		player.Init();
 		spawn_controller.Init();
         spawn_controller.OnDeath += RewardForKill;
-		player.Init();
         ally_controller.Init();
         task_controller.Init();
         task_controller.SetTask(StaticData.MissionLevel);

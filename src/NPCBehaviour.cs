@@ -374,3 +374,8 @@ public class NPCBehaviour : Food
 	}
 	#endregion
 }
+
+public enum NPCType
+{
+	Animal
+}

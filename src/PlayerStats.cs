@@ -112,3 +112,11 @@ public class PlayerStats
 			valueChanged(type, current_values[type]);
 	}
 }
+
+public enum StatType
+{
+	health,
+	energy,
+	hunger,
+	water
+}
