@@ -12,10 +12,13 @@ public class ConfineBot : MonoBehaviour
 
 	void Start()
 	{
-		// Destroy takes effect at the end of the frame, so the rest of Start still runs on a
-		// mismatched level.
+		// Destroy takes effect at the end of the frame, so a mismatched level returns here and
+		// leaves the mission arrow alone.
 		if (StaticData.MissionLevel != levelNumber)
+		{
 			Destroy(gameObject);
+			return;
+		}
 
 		bot = gameObject.GetComponent<NPCBehaviour>();
 

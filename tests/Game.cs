@@ -13,21 +13,27 @@ using Xunit;
 /// </summary>
 public abstract class GameTest : IDisposable
 {
+    readonly string prefs = Path.Combine(Path.GetTempPath(), "savanna-test-" + Guid.NewGuid() + ".json");
+
     protected GameTest()
     {
         Host.Reset();
         Host.Seed(7);
-        Host.SetPrefsFile(Path.Combine(Path.GetTempPath(), "savanna-test-" + Guid.NewGuid() + ".json"));
-        // The save is read once per run; each test is a new run.
+        Host.SetPrefsFile(prefs);
+        // Each test is a new run: the save is read again and no singleton is left from the last one.
         typeof(StaticData).GetField("loaded", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        foreach (Type type in typeof(MainConroller).Assembly.GetTypes())
+            foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                if (typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);
         StaticData.MissionLevel = 1;
         Scenes.Register();
         Host.Start();
         Host.Step();
     }
 
-    public virtual void Dispose()
+    public void Dispose()
     {
+        File.Delete(prefs);
         Assert.Equal(new string[0], Host.Log.Where(l => l.StartsWith("Exception") || l.StartsWith("Error")).ToArray());
     }
 
@@ -46,6 +52,19 @@ public abstract class GameTest : IDisposable
         return PlayerController.Instance;
     }
 
+    /// <summary>Lets the player outlast the animals in a long wait.</summary>
+    protected static PlayerController Tough(PlayerController player)
+    {
+        player.Stats.SetMaxValue(StatType.health, 100000);
+        player.Stats[StatType.health] = 100000;
+        return player;
+    }
+
+    protected static void Near(Vector3 expected, Vector3 actual)
+    {
+        Assert.True(Vector3.Distance(expected, actual) < 0.1f, "expected " + expected + ", was " + actual);
+    }
+
     protected static GameObject Find(string name) { return GameObject.Find(name); }
     protected static T Find<T>(string name) { return Find(name).GetComponent<T>(); }
     protected static string Text(string name) { return Find<UnityEngine.UI.Text>(name).text; }
@@ -61,8 +80,12 @@ public abstract class GameTest : IDisposable
     {
         var player = PlayerController.Instance.transform;
         NPCBehaviour npc;
-        while ((npc = Animals().FirstOrDefault(n => n.name.StartsWith(kind + "(") && !n.Dead
-            && Vector3.Distance(n.transform.position, player.position) > 8f)) == null) Host.Run(1f);
+        for (int waited = 0; (npc = Animals().FirstOrDefault(n => n.name.StartsWith(kind + "(") && !n.Dead
+            && Vector3.Distance(n.transform.position, player.position) > 8f)) == null; waited++)
+        {
+            Assert.True(waited < 120, "no " + kind + " came");
+            Host.Run(1f);
+        }
         npc.transform.position = player.position + player.forward * distance;
         Host.Step();
         return npc;

@@ -22,7 +22,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void OpenLevelsMarksTheLowerLevelsAndALevelButtonLoadsItsMission()
+    public void OpenLevelsMarksTheLowerLevelsClearDataWipesTheSaveAndALevelLoadsItsMission()
     {
         StaticData.HigestLevel = 3;
         Do("click btnPlay");
@@ -31,16 +31,11 @@ public class MenuTests : GameTest
         Assert.Equal("lvl_opened", Art(3).name);
         Assert.False(Find<Button>("Level4").interactable);
 
+        Do("click btnClearData");
+        Assert.False(PlayerPrefs.HasKey("GoldCurrent"));
         Do("click Level2");
         Assert.Equal(2, StaticData.MissionLevel);
         Assert.Equal(1, Application.loadedLevel);
-    }
-
-    [Fact]
-    public void ClearDataWipesTheSave()
-    {
-        Do("click btnClearData");
-        Assert.False(PlayerPrefs.HasKey("GoldCurrent"));
     }
 
     [Fact]

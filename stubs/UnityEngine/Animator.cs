@@ -18,19 +18,16 @@ namespace UnityEngine
         public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
     }
 
-    /// <summary>A condition of a transition: a bool equal to a value, a float above or below a
-    /// threshold, or a trigger that is set (and is used up by the transition).</summary>
+    /// <summary>A condition of a transition: a bool that is true or false, or a trigger that is set
+    /// (and is used up by the transition).</summary>
     public sealed class AnimatorCondition
     {
         internal string parameter;
-        internal int mode;   // 0 bool true, 1 bool false, 2 above, 3 below, 4 trigger
-        internal float threshold;
+        internal int mode;   // 0 bool true, 1 bool false, 2 trigger
 
         public static AnimatorCondition If(string parameter) { return new AnimatorCondition { parameter = parameter, mode = 0 }; }
         public static AnimatorCondition IfNot(string parameter) { return new AnimatorCondition { parameter = parameter, mode = 1 }; }
-        public static AnimatorCondition Above(string parameter, float value) { return new AnimatorCondition { parameter = parameter, mode = 2, threshold = value }; }
-        public static AnimatorCondition Below(string parameter, float value) { return new AnimatorCondition { parameter = parameter, mode = 3, threshold = value }; }
-        public static AnimatorCondition Trigger(string parameter) { return new AnimatorCondition { parameter = parameter, mode = 4 }; }
+        public static AnimatorCondition Trigger(string parameter) { return new AnimatorCondition { parameter = parameter, mode = 2 }; }
 
         internal bool Met(Animator a)
         {
@@ -38,8 +35,6 @@ namespace UnityEngine
             {
                 case 0: return a.GetBool(parameter);
                 case 1: return !a.GetBool(parameter);
-                case 2: return a.GetFloat(parameter) > threshold;
-                case 3: return a.GetFloat(parameter) < threshold;
                 default: return a.triggers.Contains(parameter);
             }
         }
@@ -140,7 +135,7 @@ namespace UnityEngine
                     if (t.from == null ? t.to == state.name : t.from != state.name) continue;
                     if (t.at_end && state_time < state.length) continue;
                     if (!t.conditions.All(c => c.Met(this))) continue;
-                    foreach (var c in t.conditions) if (c.mode == 4) triggers.Remove(c.parameter);
+                    foreach (var c in t.conditions) if (c.mode == 2) triggers.Remove(c.parameter);
                     Enter(controller.states.First(s => s.name == t.to));
                     break;
                 }

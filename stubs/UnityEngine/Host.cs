@@ -12,11 +12,9 @@ namespace UnityEngine
     public static class Host
     {
         /// <summary>Seconds of one frame; at timeScale 1 each frame runs one fixed step.</summary>
-        public static float FrameTime = 0.02f;
+        const float FrameTime = Physics.step;
         /// <summary>Every line the engine printed: logs, sounds, URLs, ads, errors.</summary>
         public static readonly List<string> Log = new List<string>();
-        /// <summary>Script exceptions and engine errors logged since the last Reset.</summary>
-        public static int Errors;
         public static bool QuitRequested;
 
         internal sealed class Delayed
@@ -52,7 +50,7 @@ namespace UnityEngine
             Physics.contacts.Clear();
             Input.Clear(); Input.axes.Clear();
             Log.Clear();
-            Errors = 0; frame = 0; loadedLevel = -1; pending_load = -1; fixed_time = 0; QuitRequested = false;
+            frame = 0; loadedLevel = -1; pending_load = -1; fixed_time = 0; QuitRequested = false;
             Time.now = Time.unscaled_now = 0; Time.timeScale = 1f;
         }
 
@@ -280,11 +278,7 @@ namespace UnityEngine
             catch (Exception e) { Exception(e); }
         }
 
-        internal static void Exception(Exception e)
-        {
-            Errors++;
-            Print("Exception: " + e);
-        }
+        internal static void Exception(Exception e) { Print("Exception: " + e); }
 
         internal static void Print(string line)
         {
@@ -340,9 +334,9 @@ namespace UnityEngine
                 go.transform.Detach();
                 foreach (Transform t in Subtree(go.transform))
                 {
-                    objects.Remove(t.gameObject);
-                    foreach (Component c in t.gameObject.components) { components.Remove(c); c.destroyed = true; }
-                    t.gameObject.destroyed = true;
+                    objects.Remove(t.owner);
+                    foreach (Component c in t.owner.components) { components.Remove(c); c.destroyed = true; }
+                    t.owner.destroyed = true;
                 }
             }
             else if (obj is Component comp && !(comp is Transform))

@@ -16,10 +16,9 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
         public static float fixedDeltaTime { get { return Physics.step * timeScale; } }
-        public static float time { get { return (float)now; } }
     }
 
-    public enum KeyCode { None = 0, Escape = 27 }
+    public enum KeyCode { Escape = 27 }
 
     public static class Input
     {
@@ -95,11 +94,7 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Host.Print(message == null ? "Null" : message.ToString()); }
-        public static void LogError(object message)
-        {
-            Host.Errors++;
-            Host.Print("Error: " + message);
-        }
+        public static void LogError(object message) { Host.Print("Error: " + message); }
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
     }
 

@@ -65,7 +65,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return trans; } }
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return active_self; } }
         public bool activeInHierarchy
         {
@@ -142,8 +141,15 @@ namespace UnityEngine
     {
         [NonSerialized] internal GameObject owner;
 
-        public GameObject gameObject { get { return owner; } }
-        public Transform transform { get { return owner.transform; } }
+        public GameObject gameObject { get { return Alive().owner; } }
+        public Transform transform { get { return Alive().owner.transform; } }
+
+        /// <summary>As in the engine, a destroyed component can't be used.</summary>
+        Component Alive()
+        {
+            if (destroyed) throw new MissingReferenceException("The object of type '" + GetType().Name + "' has been destroyed but you are still trying to access it.");
+            return this;
+        }
         public override string name { get { return owner.name; } set { owner.name = value; } }
         public string tag { get { return owner.tag; } set { owner.tag = value; } }
 
@@ -159,7 +165,7 @@ namespace UnityEngine
     public class Behaviour : Component
     {
         public bool enabled = true;
-        public bool isActiveAndEnabled { get { return enabled && owner.activeInHierarchy; } }
+        internal bool isActiveAndEnabled { get { return enabled && owner.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -196,6 +202,11 @@ namespace UnityEngine
         public static void print(object message) { Debug.Log(message); }
 
         internal override void Deactivated() { StopAllCoroutines(); }
+    }
+
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException(string message) : base(message) { }
     }
 
     public sealed class Coroutine

@@ -43,24 +43,23 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public Vector3 velocity;
-        public float mass = 1f;
         public bool useGravity = true;
         [NonSerialized] internal bool touching;
 
-        public void AddForce(Vector3 force) { velocity += force / mass * Physics.step; }
+        /// <summary>A force over one fixed step, on a body of mass 1.</summary>
+        public void AddForce(Vector3 force) { velocity += force * Physics.step; }
     }
 
     public class Collision
     {
         public GameObject gameObject;
-        public Collider collider;
         public Vector3 impulse;
     }
 
     public static class Physics
     {
         internal const float step = 0.02f;
-        public static Vector3 gravity = new Vector3(0, -9.81f, 0);
+        static readonly Vector3 gravity = new Vector3(0, -9.81f, 0);
         internal static readonly Dictionary<long, Collider[]> contacts = new Dictionary<long, Collider[]>();
 
         static List<Collider> Live()
@@ -112,12 +111,13 @@ namespace UnityEngine
                 else if (trigger) { Send(a, "OnTriggerEnter", b); Send(b, "OnTriggerEnter", a); }
                 else
                 {
+                    // The bodies stop; the impulse points from each collider toward the other.
                     Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
-                    Vector3 va = ra is null ? Vector3.zero : ra.velocity, vb = rb is null ? Vector3.zero : rb.velocity;
                     if (!(ra is null)) ra.velocity = Vector3.zero;
                     if (!(rb is null)) rb.velocity = Vector3.zero;
-                    Send(a, "OnCollisionEnter", new Collision { gameObject = b.gameObject, collider = b, impulse = vb - va });
-                    Send(b, "OnCollisionEnter", new Collision { gameObject = a.gameObject, collider = a, impulse = va - vb });
+                    Vector3 toward = (b.transform.position - a.transform.position).normalized;
+                    Send(a, "OnCollisionEnter", new Collision { gameObject = b.gameObject, impulse = toward });
+                    Send(b, "OnCollisionEnter", new Collision { gameObject = a.gameObject, impulse = -toward });
                 }
             }
 
@@ -172,7 +172,7 @@ namespace UnityEngine
                 if (t >= 0 && t <= maxDistance && t < best)
                 {
                     best = t;
-                    hitInfo = new RaycastHit { point = ray.origin + ray.direction * t, distance = t, collider = c };
+                    hitInfo = new RaycastHit { point = ray.origin + ray.direction * t, collider = c };
                 }
             }
             return !(hitInfo.collider is null);

@@ -17,7 +17,7 @@ namespace UnityEngine
         public Quaternion localRotation { get { return local_rotation; } set { local_rotation = value; } }
         public Vector3 localScale { get { return local_scale; } set { local_scale = value; } }
 
-        public Vector3 lossyScale
+        internal Vector3 lossyScale
         {
             get { return parent_transform is null ? local_scale : Vector3.Scale(parent_transform.lossyScale, local_scale); }
         }
@@ -37,15 +37,14 @@ namespace UnityEngine
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 forward { get { return rotation * Vector3.forward; } }
         public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
 
-        public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
-        public Vector3 InverseTransformPoint(Vector3 p)
+        internal Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
+        internal Vector3 InverseTransformPoint(Vector3 p)
         {
             Vector3 v = Quaternion.Inverse(rotation) * (p - position), s = lossyScale;
             return new Vector3(v.x / s.x, v.y / s.y, v.z / s.z);
         }
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
+        internal Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 
         public void Translate(float x, float y, float z) { position += TransformDirection(new Vector3(x, y, z)); }
         public void Translate(float x, float y, float z, Transform relativeTo)
