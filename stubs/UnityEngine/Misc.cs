@@ -94,7 +94,7 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Host.Print(message == null ? "Null" : message.ToString()); }
-        public static void LogError(object message) { Host.Print("Error: " + message); }
+        internal static void LogError(object message) { Host.Print("Error: " + message); }
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
     }
 
