@@ -13,7 +13,7 @@ public static class Commands
         "key NAME              press a key this frame (Escape)\n" +
         "tap                   tap the screen (the tutorial's clicker)\n" +
         "wait SECONDS          let the game run\n" +
-        "screen                print what a person would see\n" +
+        "screen                print what a person would see and hear\n" +
         "help, quit";
 
     /// <summary>Runs one command; false once the game should end.</summary>
@@ -66,6 +66,9 @@ public static class Commands
             var parts = go.GetComponentsInChildren<Component>().Where(c => c.gameObject == go).Select(Describe).Where(s => s != null).ToArray();
             if (parts.Length > 0) text.AppendLine("  " + go.name + ": " + string.Join(" ", parts));
         }
+        foreach (GameObject go in Host.Objects.Where(o => o.activeInHierarchy))
+            foreach (AudioSource a in go.GetComponentsInChildren<AudioSource>().Where(a => a.gameObject == go && a.enabled && a.isPlaying && !a.mute))
+                text.AppendLine(string.Format(CultureInfo.InvariantCulture, "  {0}: sound {1}, pitch {2:F2}", go.name, a.clip.name, a.pitch));
         var player = PlayerController.Instance;
         if (player != null && Application.loadedLevel == 1)
         {
@@ -94,8 +97,18 @@ public static class Commands
             return button.interactable ? "[button" + sprite + "]" : "[button" + sprite + ", greyed]";
         }
         if (c is Slider s) return string.Format(CultureInfo.InvariantCulture, "slider {0:F2}", s.value);
-        if (c is Image i && c.GetComponent<Button>() == null)
-            return string.Format(CultureInfo.InvariantCulture, "image{0} fill {1:F2}", i.sprite == null ? "" : " " + i.sprite.name, i.fillAmount);
+        if (c is Image i && c.GetComponent<Button>() == null && i.color.a > 0)
+            return string.Format(CultureInfo.InvariantCulture, "image{0}{1} fill {2:F2}", i.sprite == null ? "" : " " + i.sprite.name, Named(i.color), i.fillAmount);
         return null;
+    }
+
+    /// <summary>Nothing for white, else the colour's name or its values.</summary>
+    static string Named(Color color)
+    {
+        if (color.Equals(Color.white)) return "";
+        if (color.Equals(Color.red)) return " red";
+        if (color.Equals(Color.yellow)) return " yellow";
+        if (color.Equals(Color.green)) return " green";
+        return string.Format(CultureInfo.InvariantCulture, " ({0:F2}, {1:F2}, {2:F2}, {3:F2})", color.r, color.g, color.b, color.a);
     }
 }

@@ -24,17 +24,17 @@ public class AllyInfo
 
 	/// <summary>
 	/// Counts the thresholds already reached. Example: at player level 12, ChildCapacity is 1 and
-	/// AllyCapacity is 1; when every threshold is passed the loop falls through and returns 0.
+	/// AllyCapacity is 1; when every threshold is passed every slot is open.
 	/// </summary>
-	public int ChildCapacity { get { for (int i = 0; i < levels_to_child.Length; i++) { if (levels_to_child[i] > StaticData.PlayerLevel) return i; } return 0; } }
-	public int AllyCapacity { get { for (int i = 0; i < levels_to_ally.Length; i++) { if (levels_to_ally[i] > StaticData.PlayerLevel) return i; } return 0; } }
+	public int ChildCapacity { get { for (int i = 0; i < levels_to_child.Length; i++) { if (levels_to_child[i] > StaticData.PlayerLevel) return i; } return levels_to_child.Length; } }
+	public int AllyCapacity { get { for (int i = 0; i < levels_to_ally.Length; i++) { if (levels_to_ally[i] > StaticData.PlayerLevel) return i; } return levels_to_ally.Length; } }
 
 	public bool ChildAllowed { get { return child_count < ChildCapacity; } }
 	public bool AllyAllowed { get { return ally_count < AllyCapacity; } }
 
 	/// <summary>
-	/// Once every slot is open, capacity reads 0 here, so this returns the first threshold again.
+	/// Once every slot is open, this returns the last threshold.
 	/// </summary>
-	public int NextAllyLevel { get { return levels_to_ally[AllyCapacity]; } }
-	public int NextChildLevel { get { return levels_to_child[ChildCapacity]; } }
+	public int NextAllyLevel { get { return levels_to_ally[System.Math.Min(AllyCapacity, levels_to_ally.Length - 1)]; } }
+	public int NextChildLevel { get { return levels_to_child[System.Math.Min(ChildCapacity, levels_to_child.Length - 1)]; } }
 }

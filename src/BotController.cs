@@ -94,9 +94,7 @@ public class BotController : MonoBehaviour
 		WaitForSeconds wait = new WaitForSeconds(respawn_cd);
 		while (true)
 		{
-			// ReturnInPull removes from this list while it is being walked, so the entry after a
-			// removed one is skipped until the next tick.
-			for (int i = 0; i < objects_spawned.Count; i++)
+			for (int i = objects_spawned.Count - 1; i >= 0; i--)
 			{
 				if (Vector3.SqrMagnitude(objects_spawned[i].position - player.position) > destroy_radius_sqr && !objects_spawned[i].NPC.dontDestroy)
 				{

@@ -125,6 +125,7 @@ public class MainConroller : MonoBehaviour
     [ContextMenu("LoadHigest")]
     public void LoadLast()
     {
+        Play();
         StaticData.MissionLevel = StaticData.HigestLevel;
         Application.LoadLevel("African Savanna");
     }

@@ -62,9 +62,8 @@ public class StaticData
 		GoldTotal += value;
 		GoldCurrent += value;
 		
-		// PlayerLevel indexes GoldToLevel from 1, so once PlayerLevel passes the array length this
-		// read throws.
-		if (GoldTotal > GoldToLevel[PlayerLevel - 1])
+		// PlayerLevel indexes GoldToLevel from 1; the last level has no threshold left.
+		if (PlayerLevel <= GoldToLevel.Length && GoldTotal > GoldToLevel[PlayerLevel - 1])
 		{
 			GoldTotal -= GoldToLevel[PlayerLevel - 1];
 			PlayerLevel++;

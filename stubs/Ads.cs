@@ -4,6 +4,9 @@ using UnityEngine;
 
 public class YAdsController : MonoBehaviour
 {
+    /// <summary>The SDK's controller outlives scene loads.</summary>
+    void Awake() { DontDestroyOnLoad(gameObject); }
+
     public static void Exit()
     {
         Debug.Log("[ads] Exit");

@@ -18,7 +18,8 @@ public class PlayerTests : GameTest
         Assert.Contains(Animals(), a => a.name.EndsWith("(Clone)"));
         Assert.True(Find<Ally>("Ally2").ally);
         Assert.False(Find<Ally>("Ally1").ally);
-        Assert.Null(Find("Tutorial"));
+        Assert.Equal(1, PlayerPrefs.GetInt("TutorialCompleted"));
+        Assert.False(Host.Objects.Single(o => o.name == "Tutorial").activeSelf);
     }
 
     [Fact]

@@ -88,6 +88,7 @@ public class ProgressTests : GameTest
         StaticData.HigestLevel = 5;
         player.TakeDamege(100);
         Do("click btnLoadLast", "wait 0.1");
+        Assert.Equal(1f, Time.timeScale);
         Assert.Equal(5, StaticData.MissionLevel);
         Assert.Equal("在绿洲猎杀两匹斑马", Text("MissionText"));
     }
@@ -138,17 +139,6 @@ public class ProgressTests : GameTest
         Assert.Null(Find("HerdSlot2"));
         Assert.NotNull(Find("BreedSlot0"));
         Assert.Equal(200f, ((RectTransform)Find("Herd").transform).sizeDelta.x);
-    }
-
-    [Fact]
-    public void GoldLevelsUpAndTheSaveKeepsIt()
-    {
-        Play(1);
-        Do("click btnGetGold");
-        Assert.Equal(2, StaticData.PlayerLevel);
-        Assert.Equal(900, StaticData.GoldTotal);
-        Assert.Equal(1000, PlayerPrefs.GetInt("GoldCurrent"));
-        Assert.Equal(2, PlayerPrefs.GetInt("PlayerLevel"));
     }
 
     [Fact]

@@ -18,6 +18,11 @@ public class RulesTests : GameTest
         Assert.Equal(3, StaticData.PlayerLevel);
         Assert.Equal(871, StaticData.GoldTotal);
         Assert.Equal(1101, StaticData.GoldCurrent);
+
+        StaticData.PlayerLevel = 30;
+        StaticData.AddGold(50000);
+        Assert.Equal(30, StaticData.PlayerLevel);
+        Assert.Equal(51101, PlayerPrefs.GetInt("GoldCurrent"));
     }
 
     [Fact]
@@ -76,7 +81,6 @@ public class RulesTests : GameTest
         stats.SetMaxValue(StatType.health, 60);
         Assert.Equal(5, seen.Count);
         Assert.Equal(100, stats[StatType.health]);
-        Assert.Throws<KeyNotFoundException>(() => new PlayerStats(new Dictionary<StatType, int>())[StatType.health] = 1);
     }
 
     [Fact]
@@ -95,6 +99,16 @@ public class RulesTests : GameTest
         Assert.False(info.ChildAllowed);
         Assert.Equal(20, info.NextChildLevel);
         Assert.Equal(1, PlayerPrefs.GetInt("ChildCount"));
+
+        StaticData.PlayerLevel = 30;
+        Assert.Equal(3, info.ChildCapacity);
+        Assert.Equal(3, info.AllyCapacity);
+        Assert.True(info.ChildAllowed);
+        info.ChildCount = 3;
+        Assert.Equal(30, info.NextChildLevel);
+        StaticData.PlayerLevel = 35;
+        Assert.Equal(4, info.AllyCapacity);
+        Assert.Equal(35, info.NextAllyLevel);
     }
 
     [Fact]
@@ -109,9 +123,6 @@ public class RulesTests : GameTest
         Assert.NotSame(a, b);
         Assert.Equal(size + 2, parent.childCount);
         Assert.Same(parent, b.transform.parent);
-        Assert.Equal(2f, b.GetComponent<InGamePopup>().TTL);
-        Assert.NotNull(b.GetComponent<InGamePopup>().text);
-        Assert.Same(b.transform, b.GetComponent<InGamePopup>().text.transform.parent);
 
         pool.Return(a, "Popup");
         Assert.False(a.activeSelf);

@@ -53,6 +53,11 @@ public class WorldTests : GameTest
         Assert.All(first, a => Assert.InRange(Vector3.Distance(a.transform.position, player.position), 0f, 70f));
         Assert.All(first, a => Assert.Equal(0f, a.transform.position.y));
 
+        var spawned_list = Field<System.Collections.IList>(bots, "objects_spawned");
+        foreach (int i in new[] { 0, 1 }) Field<GameObject>(spawned_list[i], "obj").transform.position = player.position + new Vector3(300, 0, 0);
+        Do("wait 2");
+        Assert.DoesNotContain(Animals(), a => Vector3.Distance(a.transform.position, player.position) > 100f);
+
         player.transform.position = new Vector3(990, 0, 0);
         Do("wait 30");
         var now = Animals().Where(a => a.name.EndsWith("(Clone)")).ToArray();

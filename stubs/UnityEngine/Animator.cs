@@ -106,7 +106,7 @@ namespace UnityEngine
         /// <summary>Goes to the state on the animator's next update, from its start.</summary>
         public void Play(string stateName) { pending = stateName; }
 
-        /// <summary>The name of the state playing now (host surface for the screen and tests).</summary>
+        /// <summary>The name of the state playing now (host surface for the tests).</summary>
         public string CurrentState { get { return state == null ? null : state.name; } }
 
         /// <summary>An animator that is switched off starts over from its default state.</summary>
@@ -124,7 +124,7 @@ namespace UnityEngine
             if (pending != null)
             {
                 var target = controller.states.FirstOrDefault(s => s.name == pending);
-                if (target == null) Host.Print("Animator.Play: state " + pending + " could not be found");
+                if (target == null) Host.Print("Animator.Play: no state " + pending);
                 else Enter(target);
                 pending = null;
             }

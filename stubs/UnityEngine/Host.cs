@@ -127,7 +127,7 @@ namespace UnityEngine
                 invokes.Remove(d);
                 if (d.owner.destroyed) continue;
                 var m = FindMethod(d.owner.GetType(), d.method, 0);
-                if (m == null) Debug.LogError("Trying to Invoke method: " + d.owner.GetType().Name + "." + d.method + " couldn't be called.");
+                if (m == null) Debug.LogError("Invoke: " + d.owner.GetType().Name + " has no method " + d.method);
                 else Invoke(d.owner, m);
             }
 
@@ -154,13 +154,13 @@ namespace UnityEngine
         internal static void RequestLoad(string name)
         {
             int index = scenes.FindIndex(s => s.Key == name);
-            if (index < 0) Debug.LogError("Level '" + name + "' couldn't be loaded because it has not been added to the build settings.");
+            if (index < 0) Debug.LogError("LoadLevel: no scene named " + name);
             else pending_load = index;
         }
 
         internal static void RequestLoad(int index)
         {
-            if (index < 0 || index >= scenes.Count) Debug.LogError("Level " + index + " couldn't be loaded.");
+            if (index < 0 || index >= scenes.Count) Debug.LogError("LoadLevel: no scene at index " + index);
             else pending_load = index;
         }
 
@@ -176,6 +176,7 @@ namespace UnityEngine
                 if (!go.destroyed && go.activeInHierarchy)
                     foreach (Component c in go.components.ToArray())
                         if (c is MonoBehaviour mb) Wake(mb);
+                        else if (c is AudioSource source) source.Awake();
         }
 
         // ---------------- life cycle ----------------
@@ -212,6 +213,7 @@ namespace UnityEngine
                 if (t.gameObject.activeInHierarchy)
                     foreach (Component c in t.gameObject.components.ToArray())
                         if (c is MonoBehaviour mb) Wake(mb);
+                        else if (c is AudioSource source) source.Awake();
         }
 
         internal static void Deactivated(GameObject go)
@@ -269,7 +271,7 @@ namespace UnityEngine
                 received = true;
                 Invoke(mb, m);
             }
-            if (!received) Debug.LogError("SendMessage " + name + " has no receiver!");
+            if (!received) Debug.LogError("SendMessage: no script on " + go.name + " has " + name);
         }
 
         internal static void Guard(Action action)
@@ -292,7 +294,7 @@ namespace UnityEngine
         {
             if (!owner.gameObject.activeInHierarchy)
             {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
+                Debug.LogError("StartCoroutine: " + owner.name + " is inactive");
                 return null;
             }
             var c = new Coroutine { owner = owner, routine = routine, name = name };

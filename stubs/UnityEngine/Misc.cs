@@ -158,6 +158,10 @@ namespace UnityEngine
             if (!mute && clip != null) Host.Print("[sound] " + clip.name);
         }
 
+        /// <summary>When its object wakes, a source with a clip and playOnAwake starts, once per
+        /// activation.</summary>
+        internal void Awake() { if (enabled && playOnAwake && clip != null && started < 0) Play(); }
+
         internal override void Deactivated() { started = -1; }
     }
 

@@ -147,7 +147,7 @@ namespace UnityEngine
         /// <summary>As in the engine, a destroyed component can't be used.</summary>
         Component Alive()
         {
-            if (destroyed) throw new MissingReferenceException("The object of type '" + GetType().Name + "' has been destroyed but you are still trying to access it.");
+            if (destroyed) throw new MissingReferenceException(GetType().Name + " used after it was destroyed");
             return this;
         }
         public override string name { get { return owner.name; } set { owner.name = value; } }
@@ -177,7 +177,7 @@ namespace UnityEngine
             var m = Host.FindMethod(GetType(), methodName, 0);
             if (m == null)
             {
-                Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
+                Debug.LogError("StartCoroutine: " + GetType().Name + " has no method " + methodName);
                 return null;
             }
             return Host.StartCoroutine(this, (IEnumerator)Host.Invoke(this, m), methodName);
