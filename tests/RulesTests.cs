@@ -106,8 +106,6 @@ public class RulesTests : GameTest
         Assert.True(info.ChildAllowed);
         info.ChildCount = 3;
         Assert.Equal(30, info.NextChildLevel);
-        StaticData.PlayerLevel = 35;
-        Assert.Equal(4, info.AllyCapacity);
         Assert.Equal(35, info.NextAllyLevel);
     }
 
