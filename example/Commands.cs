@@ -73,6 +73,8 @@ public static class Commands
         if (player != null && Application.loadedLevel == 1)
         {
             text.AppendLine(string.Format(CultureInfo.InvariantCulture, "  Player at {0}, heading {1:F0}", player.position, player.transform.eulerAngles.y));
+            foreach (GameObject go in Host.Objects.Where(o => o.activeInHierarchy && o.name.EndsWith("Arrow")))
+                text.AppendLine(string.Format(CultureInfo.InvariantCulture, "  {0} heading {1:F0}", go.name, go.transform.eulerAngles.y));
             foreach (GameObject go in Host.Objects.Where(o => o.activeInHierarchy))
             {
                 var food = go.GetComponent<Food>();

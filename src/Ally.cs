@@ -87,7 +87,7 @@ public class Ally : MonoBehaviour, IInterractable
         // Keep only the yaw so the companion turns toward its target but stays upright.
         target_rotation = Quaternion.Euler(0, target_rotation.eulerAngles.y, 0);
 
-        transform.rotation = Quaternion.Slerp(transform.rotation, target_rotation, Time.fixedDeltaTime * rotation_speed);
+        transform.rotation = Quaternion.Slerp(transform.rotation, target_rotation, Time.deltaTime * rotation_speed);
 
         transform.rotation = Quaternion.Euler(0, transform.eulerAngles.y, 0);
     }

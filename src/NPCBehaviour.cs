@@ -107,7 +107,6 @@ public class NPCBehaviour : Food
 		indicator.Show();
 
 		StopAllCoroutines();
-		StartCoroutine("cr_StateTimer");
 		StartCoroutine("cr_CheckRange");
 		
 		SetState(States.Idle);

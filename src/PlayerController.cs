@@ -186,6 +186,8 @@ public class PlayerController : MonoBehaviour
         switch (could_eat.TypeOfFood)
         {
             case FoodType.WaterSingle:
+                could_eat.Eated();
+                linked_ojects.Remove(could_eat);
                 Sounder.Instance.Play(drink_snd.name);
                 break;
             case FoodType.WaterEndless:

@@ -25,13 +25,12 @@ public class PopupInfo : MonoBehaviour
 	IEnumerator cr_Show()
 	{
 		Color auxClr = Color.white;
-		float remain_time = show_time;
+		float remain_time = flash_time;
 		label.color = auxClr;
 
 		yield return new WaitForSeconds(show_time);
 
-		// The fade runs for show_time while alpha follows remain_time / flash_time, so alpha
-		// starts above 1 when show_time exceeds flash_time.
+		// After show_time the label fades out over flash_time.
 		while(remain_time > 0.0f)
 		{
 			yield return null;

@@ -75,9 +75,9 @@ public class SpawnZone : MonoBehaviour
 		RaycastHit hit;
 		Ray ray = new Ray(aux_pos, -Vector3.up);
 
-		// The hit is not checked; if the ray finds nothing, hit.point is the default zero vector
-		// and the object spawns at the world origin.
-		Physics.Raycast(ray, out hit, 500f, layer_mask);
+		// With no ground below, the point stays in the disc at the zone's height.
+		if (!Physics.Raycast(ray, out hit, 500f, layer_mask))
+			return aux_pos - Vector3.up * _aux_height;
 
 		return hit.point;
 	}

@@ -61,7 +61,7 @@ public class TaskController : MonoBehaviour {
             correct_zone = true;
             // Only Reach tasks finish when the player enters the zone. For other actions, entering
             // the zone just allows their counts to go down.
-            if (current_task.action_req == TaskAction.Reach && OnComplete != null)
+            if (current_task != null && current_task.action_req == TaskAction.Reach && OnComplete != null)
             {
                 OnComplete();
             }
@@ -185,8 +185,8 @@ public class TaskController : MonoBehaviour {
         {
             GetComponent<SphereCollider>().radius = current_task.radius;
             transform.position = current_task.point.position;
-            // The coroutine is started by name, and it is never stopped here. Setting another zone
-            // task starts a second one.
+            // The coroutine is started by name; one left from an earlier zone task is stopped first.
+            StopCoroutine("cr_FollowDestination");
             StartCoroutine("cr_FollowDestination");
             arrow.gameObject.SetActive(true);
         }
@@ -201,8 +201,7 @@ public class TaskController : MonoBehaviour {
     {
         if (current_task != null)
         {
-            // Color takes values in the 0..1 range, so these components go past 1.
-            Gizmos.color = new Color(255, 0, 0, 200);
+            Gizmos.color = new Color(1, 0, 0, 200 / 255f);
             Gizmos.DrawSphere(transform.position, current_task.radius);
         }
     }

@@ -76,10 +76,9 @@ public class allyScript : MonoBehaviour
     }
     void OnTriggerExit(Collider coll)
     {
-        if (isAlly == true && (coll.CompareTag("Animal")))
+        if (isAlly == true && (coll.CompareTag("Animal")) && coll.gameObject == enemy)
         {
 
-            // Any tagged animal leaving clears enemy, whichever one it was.
             enemy = null;//if the enemy is outside of the trigger collider reset the enemy to null.
         }
     }

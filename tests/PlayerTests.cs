@@ -115,12 +115,12 @@ public class PlayerTests : GameTest
         var player = Play(1);
         NPCBehaviour hit = null;
         player.OnAttackEnemy += npc => hit = npc;
-        var first = Meet("Gazelle", 5.5f);
+        var first = Meet("Lion", 5.5f);
         var last = Meet("Gazelle");
         Do("click btnAttack");
         Assert.Same(last, hit);
         Assert.Equal(10, last.HP);
-        Assert.Equal(20, first.HP);
+        Assert.Equal(40, first.HP);
         Assert.Contains("[sound] attack", Host.Log);
         Assert.False(Find<Button>("btnAttack").interactable);
 
@@ -148,6 +148,15 @@ public class PlayerTests : GameTest
         Do("wait 0.1", "click btnEat");
         Assert.Equal(40, player.Stats[StatType.water]);
         Assert.Equal("drink", Find<Image>("btnEat").sprite.name);
+
+        // A puddle is drunk once: with the bush also in reach, the next Eat takes the bush.
+        player.transform.position = new Vector3(-4, 0, 0);
+        Do("wait 0.1", "click btnEat");
+        Assert.Equal(50, player.Stats[StatType.water]);
+        player.transform.position = new Vector3(-4, 0, -4);
+        Do("wait 0.1", "click btnEat");
+        Assert.Equal(50, player.Stats[StatType.water]);
+        Assert.Equal(80, player.Stats[StatType.hunger]);
     }
 
     [Fact]

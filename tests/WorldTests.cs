@@ -183,6 +183,8 @@ public class WorldTests : GameTest
         Do("click btnAuxMission0");
         Assert.False(aux.GetComponent<SphereCollider>().enabled);
         Assert.False(aux.arrow.gameObject.activeSelf);
+        Do("click btnAuxMission1");
+        Assert.True(aux.arrow.gameObject.activeSelf);
         Do("click btnAuxDebug");
         Assert.Contains("ID: 1, Position: (30.0, 0.0, 0.0), Radius: 5, Special: waterhole", Host.Log);
     }
