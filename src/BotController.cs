@@ -226,7 +226,7 @@ public class BotController : MonoBehaviour
 
         // Shared budget of 100 ring samples across all ray attempts; when it runs out, error is
         // set and Vector3.zero returned.
-        int fs = 100;
+        int samples_left = 100;
 		while (!complite_stage_two)
 		{
 			while (!complite_stage_one)
@@ -236,9 +236,9 @@ public class BotController : MonoBehaviour
 				spawn_vect = Random.insideUnitCircle * max_spawn_radius;
 
 				complite_stage_one = spawn_vect.x * spawn_vect.x + spawn_vect.y * spawn_vect.y > min_spawn_radius * min_spawn_radius;
-                fs--;
+                samples_left--;
 
-                if (fs <= 0)
+                if (samples_left <= 0)
                 {
                     error = true;
                     print("Err");

@@ -10,8 +10,8 @@ public class MonoPull : MonoBehaviour
 {
 	public static MonoPull Instance;
 
-	Dictionary<string, List<PullNode>> hash; // key, пул
-	Dictionary<string, GameObject> aux; // key, исходник
+	Dictionary<string, List<PullNode>> pools; // key, пул
+	Dictionary<string, GameObject> templates; // key, исходник
 
 	class PullNode
 	{
@@ -27,26 +27,26 @@ public class MonoPull : MonoBehaviour
 	{
 		Instance = this;
 
-		hash = new Dictionary<string, List<PullNode>>();
-		aux = new Dictionary<string, GameObject>();
+		pools = new Dictionary<string, List<PullNode>>();
+		templates = new Dictionary<string, GameObject>();
 
 		for(int i = 0;i < transform.childCount;++ i){
 			Transform parent = transform.GetChild(i);
-			hash.Add(parent.name, new List<PullNode>());
+			pools.Add(parent.name, new List<PullNode>());
 			// Первый child является по совместительству объектом,
 			// который копируется
-			aux.Add(parent.name, parent.GetChild(0).gameObject);
+			templates.Add(parent.name, parent.GetChild(0).gameObject);
 
 			// Добавляем остальные элементы в пул
 			for(int j = 1;j < parent.childCount;++ j)
-				hash[parent.name].Add(new PullNode(){obj = parent.GetChild(j).gameObject});
+				pools[parent.name].Add(new PullNode(){obj = parent.GetChild(j).gameObject});
 		}
 	}
 
 	public GameObject Pop (string key)
 	{
 		// The first inactive entry is reused. The pool only grows when all entries are in use.
-		PullNode location = hash[key].Find(x => x.active == false);
+		PullNode location = pools[key].Find(x => x.active == false);
 
 		if(location == null){
 			location = Extend(key);
@@ -62,7 +62,7 @@ public class MonoPull : MonoBehaviour
 	{
 		// obj must belong to the pool named by key; otherwise Find gives null and the next line
 		// throws.
-		PullNode location = hash[key].Find(x => x.obj == obj);
+		PullNode location = pools[key].Find(x => x.obj == obj);
 		location.active = false;
 
 		location.obj.SetActive(false);
@@ -71,18 +71,18 @@ public class MonoPull : MonoBehaviour
 	public void Return (GameObject obj)
 	{
 		// Searches every pool for obj. First throws if obj belongs to none of them.
-		string key = hash.First(x => x.Value.Find(y => y.obj == obj) != null).Key;
+		string key = pools.First(x => x.Value.Find(y => y.obj == obj) != null).Key;
 		Return(obj, key);
 	}
 
 	PullNode Extend (string key)
 	{
-		GameObject addObject = (GameObject)Instantiate(aux[key]);
+		GameObject addObject = (GameObject)Instantiate(templates[key]);
 		// Copies go next to the template, under the same pool parent.
-		addObject.transform.SetParent(aux[key].transform.parent);
+		addObject.transform.SetParent(templates[key].transform.parent);
 
 		PullNode location = new PullNode(){obj = addObject};
-		hash[key].Add(location);
+		pools[key].Add(location);
 
 		return location;
 	}

@@ -414,7 +414,7 @@ public class PlayerController : MonoBehaviour
         // One timer serves both refill and drain, so time gathered in one mode carries over when
         // the player starts or stops moving.
         float t = 0f;
-        Action action_2 = () =>
+        Action refill = () =>
         {
             if (t > energy_refill_time)
             {
@@ -423,7 +423,7 @@ public class PlayerController : MonoBehaviour
             }
         };
 
-        Action action_1 = () =>
+        Action drain = () =>
         {
             // Drain interval shrinks as speed grows: with normal_energy_consume_time 1 and motion
             // at half of base_speed, one energy point is lost every 2 s; at a dash multiplier of 2
@@ -442,9 +442,9 @@ public class PlayerController : MonoBehaviour
             t += Time.deltaTime;
 
             if (motion_speed == 0f)
-                action_2();
+                refill();
             else
-                action_1();
+                drain();
         }
     }
     IEnumerator cr_HungerConsume()

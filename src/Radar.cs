@@ -15,7 +15,7 @@ public class Radar : MonoBehaviour
 	Color calpha;
 	float x;
 	float y;
-	float a;
+	float player_yaw;
 
 	void Awake()
 	{
@@ -27,10 +27,10 @@ public class Radar : MonoBehaviour
 
 	void Update()
 	{
-		a = playerTransform.transform.rotation.eulerAngles.y; //rotation of the main hero, in case that the character will not be invisible while rotating.
+		player_yaw = playerTransform.transform.rotation.eulerAngles.y; //rotation of the main hero, in case that the character will not be invisible while rotating.
 		// Turning the radar by the player's yaw keeps the blips lined up with the player's
 		// heading.
-		gameObject.transform.rotation = Quaternion.Euler(0f, 0f, a); //hiding while rotating
+		gameObject.transform.rotation = Quaternion.Euler(0f, 0f, player_yaw); //hiding while rotating
 		for (int i = 0; i < gr.Length; i++)
 			gr[i].GetComponent<Image>().color = calpha; //Hiding(transparency) all the grids
 
@@ -77,7 +77,7 @@ public class Radar : MonoBehaviour
 			{
 				gr[i].GetComponent<Image>().color = calpha;
 			}
-			a = playerTransform.transform.rotation.eulerAngles.y;
+			player_yaw = playerTransform.transform.rotation.eulerAngles.y;
 
 			// World x/z maps straight to local x/y, e.g. an animal 30 units along x sits 30 UI
 			// units right before the radar's rotation.
