@@ -75,11 +75,9 @@ public class AllyController : MonoBehaviour {
 
         var str_ids = data.Split(separator);
 
-        var result = str_ids
+        return str_ids
             .Select(x => int.Parse(x))
             .ToArray();
-
-        return result;
     }
 
     /// <summary>

@@ -28,7 +28,7 @@ public class CD_Button : MonoBehaviour
             yield return null;
             t -= Time.deltaTime;
             // With Init never called, time is 0 and the loop does not run, so the button is
-            // re-enabled after the first frame.
+            // re-enabled at once.
             fill.fillAmount = t / time;
         }
 

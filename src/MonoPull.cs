@@ -77,7 +77,7 @@ public class MonoPull : MonoBehaviour
 
 	PullNode Extend (string key)
 	{
-		GameObject addObject = (GameObject)Instantiate(templates[key]);
+		GameObject addObject = Instantiate(templates[key]);
 		// Copies go next to the template, under the same pool parent.
 		addObject.transform.SetParent(templates[key].transform.parent);
 

@@ -299,7 +299,7 @@ public class NPCBehaviour : Food
 				Sounder.Instance.Play(hit_snd);
 
 			// E.g. 30 of 40 hp gives 0.75.
-			indicator.value = (float)hp / (float)max_hp;
+			indicator.value = (float)hp / max_hp;
 			ToBattleState();
 		}
 	}

@@ -45,7 +45,7 @@ public class UpgradeBox : MonoBehaviour
         foreach (var up in items)
         {
             // Levels run 0..10, so level 4 gives 0.4 of the slider.
-            var percentage = (float)StaticData.StatLevels[up.Key] / (float)10;
+            var percentage = StaticData.StatLevels[up.Key] / 10f;
             up.Value.SetValue(percentage, StaticData.GetUpgradePrice(up.Key));
         }
         // Crit unlocks at player level 21.
